@@ -1,0 +1,3 @@
+namespace NGuard;
+
+internal sealed record SourceCoverage(string Source, string Status);
