@@ -1,5 +1,3 @@
-using System.Text.Json;
-
 namespace NGuard;
 
 internal sealed class MainForm : Form
@@ -13,7 +11,7 @@ internal sealed class MainForm : Form
         var codeBox = new TextBox { Dock = DockStyle.Top };
         var status = new Label { Dock = DockStyle.Fill };
         var button = new Button { Dock = DockStyle.Top, Text = "Verificar" };
-        button.Click += async (_, _) => status.Text = await VerifyAsync(codeBox.Text);
+        button.Click += async (_, _) => { button.Enabled = false; status.Text = await VerifyAsync(codeBox.Text); button.Enabled = true; };
         Controls.AddRange([status, button, codeBox]);
         FormClosed += (_, _) => api.Dispose();
     }
@@ -38,7 +36,7 @@ internal sealed class MainForm : Form
                 string now = DateTimeOffset.Now.ToString("O");
                 var (report, draft) = await Task.Run(() => (Device.Collect(), IdentityScanner.Scan()));
                 bool confirmed = Ask(string.Join("\n", [.. draft.Findings.Select(f => $"{f.Email} ({f.Source})"), .. draft.Coverage.Select(c => $"{c.Source}: {c.Status}"), "¿Enviar estas cuentas?"]));
-                string json = JsonSerializer.Serialize(report with { LocalAnalysis = new(now, confirmed, confirmed ? draft.Findings : [], draft.Coverage) }, Protocol.Json);
+                string json = System.Text.Json.JsonSerializer.Serialize(report with { LocalAnalysis = new(now, confirmed, confirmed ? draft.Findings : [], draft.Coverage) }, Protocol.Json);
                 submission = new(2, code, Guid.NewGuid().ToString(), new(true, "2026-11-17.2", now), json, Device.Sign(json));
             }
 

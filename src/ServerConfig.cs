@@ -1,5 +1,3 @@
-using System.Text.Json;
-
 namespace NGuard;
 
 internal sealed record ServerConfig(string Endpoint, string? CertificateSha256)
@@ -8,7 +6,7 @@ internal sealed record ServerConfig(string Endpoint, string? CertificateSha256)
     {
         string path = Path.Combine(AppContext.BaseDirectory, "server.json");
         return File.Exists(path)
-            ? JsonSerializer.Deserialize<ServerConfig>(File.ReadAllText(path), Protocol.Json)!
+            ? System.Text.Json.JsonSerializer.Deserialize<ServerConfig>(File.ReadAllText(path), Protocol.Json)!
             : throw new InvalidOperationException("Falta server.json junto a nGuard.");
     }
 }

@@ -1,4 +1,3 @@
-using System.Text.Json;
 using Xunit;
 
 namespace NGuard.Tests;
@@ -11,7 +10,7 @@ public class Tests
         var api = new VerificationApi(ServerConfig.Load());
         await api.CheckAsync("ABC-123", default);
         Assert.Equal("El código no existe o caducó.", (await Assert.ThrowsAsync<InvalidOperationException>(() => api.CheckAsync("NADA", default))).Message);
-        string json = JsonSerializer.Serialize(Device.Collect(), Protocol.Json);
+        string json = System.Text.Json.JsonSerializer.Serialize(Device.Collect(), Protocol.Json);
         var submission = new Submission(2, "ABC-123", Guid.NewGuid().ToString(), new(true, "2026-11-17.2", ""), json, Device.Sign(json));
         Assert.Equal((await api.SendAsync(submission, default)) with { Duplicate = true }, await api.SendAsync(submission, default));
     }
